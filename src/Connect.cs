@@ -66,7 +66,10 @@ namespace LawdexOutlookAddin {
             CreateChildOfLawdexFolder(FOLDERTEXT_SEARCH, this.lawdexSdxSearchFolderWebUrl);
         }
 
-        public void OnBeginShutdown(ref System.Array custom) { }
+        public void OnBeginShutdown(ref System.Array custom)
+        {
+            cleanUpLawdexPluginComponents();
+        }
 
         private void OnLawdexEmailButtonClick(Microsoft.Office.Core.CommandBarButton cmdBarbutton, ref bool cancel)
         {

@@ -61,5 +61,15 @@ namespace LawdexOutlookAddin.Tests {
             Assert.Equal(Page + "LOCKBOX", Lawdex.WebViewURL);
         }
 
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void UnloadOrQuitRemovesTheFoldersAndButtonOnce(bool unload)
+        {
+            if (unload) host.Do("unload");
+            host.Quit();
+            Assert.Equal(new[] { "Inbox" }, host.Root.Folders.Select(f => f.Name));
+            Assert.Empty(host.Explorer.CommandBars["Standard"].Controls);
+        }
     }
 }
