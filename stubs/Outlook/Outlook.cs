@@ -35,7 +35,7 @@ namespace Microsoft.Office.Core {
     }
 
     public class CommandBarControls : List<CommandBarControl> {
-        // Every control made here is a button; Temporary is left to Outlook's own store.
+        // Every control made here is a button; nothing outlives a run here, so Temporary changes nothing.
         public CommandBarControl Add(object Type = null, object Id = null, object Parameter = null, object Before = null, object Temporary = null) {
             CommandBarButton button = new CommandBarButton { bar = this };
             base.Add(button);
