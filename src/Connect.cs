@@ -205,9 +205,9 @@ namespace LawdexOutlookAddin {
 
         private void moveItemTo(object Item, Outlook.MAPIFolder moveToFolder) 
         {
-            // The direct cast throws InvalidCastException for anything that is not a mail item,
-            // such as a meeting request, and that exception leaves this handler uncaught.
-            Outlook.MailItem mailItem = (Outlook.MailItem)Item;
+            // Every kind of item, a mail item or a meeting request alike, has its own Move, so the
+            // item is moved late bound.
+            dynamic item = Item;
             Outlook.MAPIFolder generatedFolder;
             // Adding a child folder throws when one with that name already exists, so the catch
             // falls back to looking up the existing "Generated" folder; the first item creates it
@@ -217,7 +217,7 @@ namespace LawdexOutlookAddin {
             }catch {
                 generatedFolder = moveToFolder.Folders[FOLDERTEXT_GENERATED];
             }
-            mailItem.Move(generatedFolder);
+            item.Move(generatedFolder);
         }
 
 

@@ -47,9 +47,11 @@ namespace LawdexOutlookAddin.Tests {
             host.Do("mail Lawdex/Received a");
             host.Do("mail Lawdex/Received b");
             host.Do("mail Lawdex d");
+            host.Do("meeting Lawdex/Sent");
             Assert.Empty(host.Folder("Lawdex/Received").Items);
             Assert.Equal(2, host.Folder("Lawdex/Received/Generated").Items.Count);
             Assert.Single(host.Folder("Lawdex/Generated").Items);
+            Assert.Single(host.Folder("Lawdex/Sent/Generated").Items);
         }
 
         [Fact]

@@ -103,7 +103,8 @@ namespace Microsoft.Office.Interop.Outlook {
         internal void Arrive(object Item) { Add(Item); ItemAdd?.Invoke(Item); }
     }
 
-    public class MailItem {
+    // Each kind of item has its own Move in Outlook; here they share one.
+    public class OutlookItem {
         private Items folderItems;
         public object Move(MAPIFolder DestFldr) {
             folderItems?.Remove(this);
@@ -112,6 +113,9 @@ namespace Microsoft.Office.Interop.Outlook {
             return this;
         }
     }
+
+    public class MailItem : OutlookItem { }
+    public class MeetingItem : OutlookItem { }
 
     public class ContactItem { public string Email1Address; }
 

@@ -44,8 +44,8 @@ namespace Microsoft.Office.Interop.Outlook {
                 Call((string)Controls.First(c => (string)c.Attribute("id") == words[1]).Attribute("onAction"), words[1]);
             } else if (words[0] == "button") {
                 Explorer.CommandBars["Standard"].Controls.OfType<CommandBarButton>().First(b => b.Caption == "Lawdex").Execute();
-            } else if (words[0] == "mail") {
-                new MailItem().Move(Folder(words[1]));
+            } else if (words[0] == "mail" || words[0] == "meeting") {
+                (words[0] == "mail" ? new MailItem() : (OutlookItem)new MeetingItem()).Move(Folder(words[1]));
             } else if (words[0] == "none" || words[0] == "contact") {
                 Explorer.ClearSelection();
                 if (words[0] == "contact") Explorer.AddToSelection(new ContactItem { Email1Address = words.ElementAtOrDefault(1) });
