@@ -32,10 +32,10 @@ namespace LawdexOutlookAddin {
 
         private Outlook.MAPIFolder personalFolder, lawdexFolder;
 
-        private string lawdexSdxLockbox = "Forms/PluginCorrespondence.aspx?pluginMode=LOCKBOX";
-        private string lawdexSentFolderWebUrl = "Forms/PluginCorrespondence.aspx?pluginMode=SENT";
-        private string lawdexReceivedFolderWebUrl = "Forms/PluginCorrespondence.aspx?pluginMode=RECEIVED";
-        private string lawdexSdxSearchFolderWebUrl = "Forms/PluginCorrespondence.aspx?pluginMode=SEARCH";
+        private string lawdexSdxLockbox = PLUGIN_PAGE + PLUGINMODE_LOCKBOX;
+        private string lawdexSentFolderWebUrl = PLUGIN_PAGE + PLUGINMODE_SENT;
+        private string lawdexReceivedFolderWebUrl = PLUGIN_PAGE + PLUGINMODE_RECEIVED;
+        private string lawdexSdxSearchFolderWebUrl = PLUGIN_PAGE + PLUGINMODE_SEARCH;
 
         private string emailButtonText = "Lawdex";
         private string lawdexFolderText = "Lawdex";
