@@ -230,10 +230,9 @@ namespace LawdexOutlookAddin {
         }
 
         public Bitmap GetImage(IRibbonControl control) {
-            string s = control.Id;
             // All four Lawdex ribbon controls share the same icon, and any other control id gets
             // no image.
-            switch (s) {
+            switch (control.Id) {
                 case "lawdexEmail":
                 case "lawdexEmail2":
                 case "lawdexEmail3":
